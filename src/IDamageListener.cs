@@ -1,0 +1,9 @@
+using UnityEngine;
+using UnityEngine.EventSystems;
+
+public interface IDamageListener : IEventSystemHandler {
+
+	void OnDamage ();
+
+
+}
