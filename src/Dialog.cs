@@ -8,7 +8,7 @@ using UnityEngine.UI;
 /// SetText.
 /// </summary>
 public class Dialog : MonoBehaviour {
-    Queue<string> dialog;
+    Queue<string> dialog = new Queue<string>();
     public float DISPLAY_TIME = 3f;
     float remainingTime = 0f;
     Text guitext;
@@ -27,10 +27,14 @@ public class Dialog : MonoBehaviour {
     // Update is called once per frame
     void Update() {
         remainingTime -= Time.deltaTime;
-        // Pinned at zero so the countdown never goes negative and the text stays blank.
+        // Pinned at zero so the countdown never goes negative; the next queued line, if any, is
+        // shown, else the text stays blank.
         if (remainingTime <= 0) {
             remainingTime = 0f;
             guitext.text = string.Empty;
+            if (dialog.Count > 0) {
+                SetText(dialog.Dequeue());
+            }
         }
     }
 
