@@ -75,7 +75,7 @@ public abstract class Level {
     /// </summary>
     protected static Weapon Gun(string key = "Fire1", Health.Faction faction = Health.Faction.Player) {
         GameObject bullet = Engine.Prefab("Bullet");
-        Add<SphereCollider>(bullet, c => c.radius = 0.6f);
+        Add<SphereCollider>(bullet, c => c.radius = 0.75f);
         Add<Rigidbody>(bullet);
         Add<Damage>(bullet, d => { d.Faction = faction; d.DestroyEffect = Engine.Prefab("Spark"); });
         var gun = ScriptableObject.CreateInstance<Weapon>();
