@@ -27,6 +27,7 @@ static class Program {
     }
 
     static void BuildLevel() {
+        // CameraFollow moves the rig onto the player; the camera looks down from its child.
         var rig = new GameObject("Camera Rig");
         Add<CameraFollow>(rig);
         var cam = new GameObject("Main Camera");
