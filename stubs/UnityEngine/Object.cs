@@ -157,16 +157,11 @@ namespace UnityEngine {
     public class Component : Object {
         public GameObject gameObject { get; internal set; }
         public Transform transform => gameObject.transform;
-        public override string name { get => gameObject.name; set => gameObject.name = value; }
+        public override string name => gameObject.name;
 
         public T GetComponent<T>() => gameObject.GetComponent<T>();
 
         public T[] GetComponentsInChildren<T>() => gameObject.GetComponentsInChildren<T>();
-
-        internal override void Kill() {
-            destroyed = true;
-            gameObject.components.Remove(this);
-        }
     }
 
     public class Behaviour : Component {
