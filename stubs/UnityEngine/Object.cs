@@ -27,7 +27,7 @@ namespace UnityEngine {
         public static T FindObjectOfType<T>() where T : Object => FindObjectsOfType<T>().FirstOrDefault();
 
         public static T[] FindObjectsOfType<T>() where T : Object =>
-            Engine.objects.Where(Engine.Live).SelectMany(g => g.components).OfType<T>().ToArray();
+            Engine.Components().OfType<T>().ToArray();
 
         public static GameObject Instantiate(GameObject original) =>
             Instantiate(original, original.transform.position, original.transform.rotation);
