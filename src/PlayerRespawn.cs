@@ -17,6 +17,8 @@ public class PlayerRespawn : MonoBehaviour {
         // 4 second fade.
         if (player == null) {
             StartCoroutine(resetScene());
+            // Stops Update so the reload starts once; the coroutine keeps running.
+            enabled = false;
         }
 	}
 

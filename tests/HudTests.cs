@@ -193,6 +193,7 @@ public class HudTests : Level {
         Object.Destroy(player.gameObject);
         Seconds(0.5f);
         Assert.Null(Object.FindObjectOfType<Player>());
+        Assert.False(Object.FindObjectOfType<PlayerRespawn>().enabled);
         Seconds(0.3f);
         Assert.Equal(42, Object.FindObjectOfType<Player>().Money);
     }
