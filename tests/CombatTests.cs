@@ -7,7 +7,7 @@ public class CombatTests : Level {
         Object.Instantiate(bullet, Vector3.zero, Quaternion.identity).GetComponent<Rigidbody>().velocity = new Vector3(10f, 0f, 0f);
 
     [Fact]
-    public void J3_ProjectilesHitAndVanishOrPassThroughWhatRefusesThem() {
+    public void ProjectilesHitAndVanishOrPassThroughWhatRefusesThem() {
         Health ally = Target("Ally", Health.Faction.Player, 2f, 0f);
         Health foe = Target("Foe", Health.Faction.Enemy, 4f, 0f);
         Launch(Gun().ProjectilePrefab);
@@ -28,7 +28,7 @@ public class CombatTests : Level {
     }
 
     [Fact]
-    public void J4_HitsStunShakeBlinkAndAFallKills() {
+    public void HitsStunShakeBlinkAndAFallKills() {
         Health health = Target("Knight", Health.Faction.Player, 0f, 0f, 3);
         health.InvulnerableTime = 0.3f;
         health.ShakeCamera = true;
@@ -69,7 +69,7 @@ public class CombatTests : Level {
     }
 
     [Fact]
-    public void J5_EnemyWakesWhenThePlayerComesNearOrItIsHitAndDropsACoin() {
+    public void EnemyWakesWhenThePlayerComesNearOrItIsHitAndDropsACoin() {
         Player player = MakePlayer();
         MoveEnemy near = MakeEnemy<MoveEnemy>(10f, 0f), hit = MakeEnemy<MoveEnemy>(-10f, 0f);
         near.TriggerRange = hit.TriggerRange = 5f;
@@ -89,7 +89,7 @@ public class CombatTests : Level {
     }
 
     [Fact]
-    public void J6_ChaserWalksStraightAtThePlayer() {
+    public void ChaserWalksStraightAtThePlayer() {
         MakePlayer();
         MoveEnemy enemy = MakeEnemy<MoveEnemy>(3f, 4f);
         Engine.Step(2);
@@ -97,7 +97,7 @@ public class CombatTests : Level {
     }
 
     [Fact]
-    public void J7_ChargerWaitsThenDashesToWhereThePlayerWas() {
+    public void ChargerWaitsThenDashesToWhereThePlayerWas() {
         Player player = MakePlayer(0f, 5f);
         JumpEnemy enemy = MakeEnemy<JumpEnemy>(0f, 0f);
         enemy.IdleTime = 0.5f;
@@ -115,7 +115,7 @@ public class CombatTests : Level {
     }
 
     [Fact]
-    public void J8_ShooterFacesThePlayerAndFiresAfterItsFirstSecond() {
+    public void ShooterFacesThePlayerAndFiresAfterItsFirstSecond() {
         MakePlayer();
         ShootEnemy enemy = MakeEnemy<ShootEnemy>(6f, 0f);
         enemy.GetComponent<Character>().Weapons.Add(Gun(faction: Health.Faction.Enemy));
@@ -149,7 +149,7 @@ public class CombatTests : Level {
     }
 
     [Fact]
-    public void J9_BossShootsEveryIntervalAndPlacesABarrierWithAWave() {
+    public void BossShootsEveryIntervalAndPlacesABarrierWithAWave() {
         MakePlayer(0f, 30f);
         BossEnemy boss = MakeBoss();
         Seconds(1.1f);
@@ -180,7 +180,7 @@ public class CombatTests : Level {
     }
 
     [Fact]
-    public void J15_ExplosionPushesHurtsAndStunsBodies() {
+    public void ExplosionPushesHurtsAndStunsBodies() {
         Add<ScreenShake>(cam.gameObject, s => { s.ShakeTime = 1f; s.ShakeIntensity = 5f; });
         Player player = MakePlayer(1f, 0f);
         Rigidbody body = player.GetComponent<Rigidbody>();

@@ -7,7 +7,7 @@ using Object = UnityEngine.Object;
 
 public class HudTests : Level {
     [Fact]
-    public void J22_DialogShowsEachLineForItsTimeAndThenTheQueuedOnes() {
+    public void DialogShowsEachLineForItsTimeAndThenTheQueuedOnes() {
         Text text = Label("DialogText");
         Dialog dialog = Add<Dialog>(text.gameObject, d => d.DISPLAY_TIME = 0.5f);
         Engine.Step();
@@ -37,7 +37,7 @@ public class HudTests : Level {
     }
 
     [Fact]
-    public void J11_MoneyLabelCountsTowardTheMoneyAndSwells() {
+    public void MoneyLabelCountsTowardTheMoneyAndSwells() {
         Player player = MakePlayer();
         Text text = Label("Money Label");
         Add<MoneyLabel>(text.gameObject);
@@ -53,7 +53,7 @@ public class HudTests : Level {
     }
 
     [Fact]
-    public void J12_HealthBarShowsTheFractionAndEmptiesWhenThePlayerIsGone() {
+    public void HealthBarShowsTheFractionAndEmptiesWhenThePlayerIsGone() {
         Health health = MakePlayer().GetComponent<Health>();
         RectTransform bar = Add<RectTransform>(new GameObject("Health Bar"), r => r.sizeDelta = new Vector2(200f, 20f));
         Add<HealthBar>(bar.gameObject);
@@ -67,7 +67,7 @@ public class HudTests : Level {
     }
 
     [Fact]
-    public void J13_WeaponBarHasAButtonPerShownWeaponAndShowsItsReload() {
+    public void WeaponBarHasAButtonPerShownWeaponAndShowsItsReload() {
         Character character = MakePlayer().GetComponent<Character>();
         Weapon hidden = Gun("Fire3");
         hidden.ShowButton = false;
@@ -100,7 +100,7 @@ public class HudTests : Level {
     }
 
     [Fact]
-    public void J16_ShakeJittersTheCameraAndSettlesExactlyAtRest() {
+    public void ShakeJittersTheCameraAndSettlesExactlyAtRest() {
         ScreenShake shake = Add<ScreenShake>(cam.gameObject, s => { s.ShakeTime = 0.5f; s.ShakeIntensity = 10f; });
         Engine.Step();
         Quaternion rest = cam.transform.localRotation;
@@ -115,7 +115,7 @@ public class HudTests : Level {
     }
 
     [Fact]
-    public void J17_CameraClosesItsGapEachPhysicsStepAndStopsWhenThePlayerIsGone() {
+    public void CameraClosesItsGapEachPhysicsStepAndStopsWhenThePlayerIsGone() {
         Player player = MakePlayer(10f, 0f);
         cam.transform.position = Vector3.zero;
         Add<CameraFollow>(cam.gameObject);
@@ -129,7 +129,7 @@ public class HudTests : Level {
     }
 
     [Fact]
-    public void J18_FadesInAndADoorFadesOutToItsScene() {
+    public void FadesInAndADoorFadesOutToItsScene() {
         Engine.Scenes["Next"] = () => { };
         Image fade = Fade();
         MakePlayer();
@@ -158,7 +158,7 @@ public class HudTests : Level {
     }
 
     [Fact]
-    public void J19_EndScreenHidesTheHudAndFadesToTheEndOnce() {
+    public void EndScreenHidesTheHudAndFadesToTheEndOnce() {
         Engine.Scenes["EndScene"] = () => { };
         var hud = new[] { "Health Bar Background", "Health Bar", "Weapon Bar", "Money Label", "HP" }.Select(n => new GameObject(n)).ToList();
         Fade();
@@ -179,7 +179,7 @@ public class HudTests : Level {
     }
 
     [Fact]
-    public void J20_RespawnReloadsTheSceneAndKeepsTheMoney() {
+    public void RespawnReloadsTheSceneAndKeepsTheMoney() {
         Engine.Scenes["Arena"] = () => {
             MakeCamera();
             Fade();
@@ -199,7 +199,7 @@ public class HudTests : Level {
     }
 
     [Fact]
-    public void J23_WallTextShowsItsTabletAndRunsTheExitEventOnFirstCloseOnly() {
+    public void WallTextShowsItsTabletAndRunsTheExitEventOnFirstCloseOnly() {
         Player player = MakePlayer(10f, 0f);
         Text hint = Label("HintText");
         Text said = Label("DialogText");
@@ -244,7 +244,7 @@ public class HudTests : Level {
     }
 
     [Fact]
-    public void J24_SubmitHidesTheIntro() {
+    public void SubmitHidesTheIntro() {
         GameObject intro = new GameObject("Intro");
         Add<Intro>(intro);
         Engine.Step();

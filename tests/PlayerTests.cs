@@ -5,7 +5,7 @@ using Object = UnityEngine.Object;
 
 public class PlayerTests : Level {
     [Fact]
-    public void J1_MovesRelativeToTheCameraDashesAndIgnoresInputWhileStunned() {
+    public void MovesRelativeToTheCameraDashesAndIgnoresInputWhileStunned() {
         cam.transform.rotation = Quaternion.Euler(60f, 90f, 0f);
         Player player = MakePlayer();
         Rigidbody body = player.GetComponent<Rigidbody>();
@@ -49,7 +49,7 @@ public class PlayerTests : Level {
     }
 
     [Fact]
-    public void J2_AimsAtTheMouseAndFiresOneUnitAhead() {
+    public void AimsAtTheMouseAndFiresOneUnitAhead() {
         Player player = MakePlayer();
         Character character = player.GetComponent<Character>();
         character.Weapons.Add(Gun());
@@ -89,7 +89,7 @@ public class PlayerTests : Level {
     }
 
     [Fact]
-    public void J26_WalkAnimationFollowsTheBody() {
+    public void WalkAnimationFollowsTheBody() {
         Player player = MakePlayer();
         Animator animator = Add<Animator>(player.gameObject);
         Add<PlayerAnimation>(player.gameObject, a => a.animator = animator);

@@ -5,7 +5,7 @@ using Object = UnityEngine.Object;
 
 public class WorldTests : Level {
     [Fact]
-    public void J10_OnlyThePlayerCollectsACoin() {
+    public void OnlyThePlayerCollectsACoin() {
         Player player = MakePlayer();
         int money = player.Money;
         Target("Rock", Health.Faction.Enemy, 3f, 0f);
@@ -30,7 +30,7 @@ public class WorldTests : Level {
     });
 
     [Fact]
-    public void J14_StationHealsOneHitPointPerCostUntilTheMoneyRunsShort() {
+    public void StationHealsOneHitPointPerCostUntilTheMoneyRunsShort() {
         Player player = MakePlayer();
         player.Money = 12;
         Health health = player.GetComponent<Health>();
@@ -87,7 +87,7 @@ public class WorldTests : Level {
     }
 
     [Fact]
-    public void J21_SpawnZoneHidesEnemiesAndReleasesThemAfterThePlayerEnters() {
+    public void SpawnZoneHidesEnemiesAndReleasesThemAfterThePlayerEnters() {
         Zone(20f, out MoveEnemy a, out MoveEnemy b);
         Seconds(1f);
         Assert.False(a.gameObject.activeSelf || b.gameObject.activeSelf);
@@ -119,7 +119,7 @@ public class WorldTests : Level {
     }
 
     [Fact]
-    public void J25_RemovedAfterItsTime() {
+    public void RemovedAfterItsTime() {
         DestroyAfterTime smoke = Add<DestroyAfterTime>(new GameObject("Smoke"), d => d.DestroyTime = 0.3f);
         Seconds(0.2f);
         Assert.True(smoke);
