@@ -41,8 +41,8 @@ public class Player : MonoBehaviour {
         // Movement is relative to the camera, and the forward vector is flattened so camera tilt
         // does not slow forward movement.
         Vector3 vel = axisInput.x * camRight + axisInput.y * camForward;
-        bool stamina = dashTimer > DashCooldown;
-        float speed = stamina ? DashSpeed : WalkSpeed;
+        bool dashing = dashTimer > DashCooldown;
+        float speed = dashing ? DashSpeed : WalkSpeed;
         // Normalizing keeps diagonal movement at the same speed.
         character.SetVelocity(vel.normalized * speed);
 

@@ -25,8 +25,8 @@ public class WeaponBar : MonoBehaviour {
     void Update() {
         for (int i = 0; i < weapons.Count; i++) {
 
-            float readyness = 1 - c.GetReadyness(weapons[i]);
-            fadeImages[i].rectTransform.sizeDelta = new Vector2(fadeSize.x, fadeSize.y * readyness);
+            float reloadLeft = 1 - c.GetReadyness(weapons[i]);
+            fadeImages[i].rectTransform.sizeDelta = new Vector2(fadeSize.x, fadeSize.y * reloadLeft);
 
         }
 
